@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using Cylerio.NETXP.Wrappers.Win32;
+using Cylerio.NETXP.Wrappers;
 using Microsoft.Win32;
 
 namespace Cylerio.NETXP.Controls
