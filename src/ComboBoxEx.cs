@@ -3,6 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
+using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -235,7 +236,7 @@ namespace Cylerio.NETXP.Controls
 		public new void RemoveAt(int index)
 		{
 			ComboBoxExItem e = (ComboBoxExItem)owner.Items[index];
-			List.RemoveAt(index);
+			owner.Items.RemoveAt(index);
 			RaiseChanged();
 		}
 
@@ -282,4 +283,63 @@ namespace Cylerio.NETXP.Controls
 		#endregion
 	} // End of ComboBoxExItemCollection
 
+	/// <summary>
+	/// Combo box whose items show an image from the ImageList, indented by their level.
+	/// </summary>
+	public class ComboBoxEx : ComboBox
+	{
+		private ImageList imgList;
+		private ComboBoxExItemCollection items;
+
+		public ComboBoxEx()
+		{
+			DrawMode = DrawMode.OwnerDrawFixed;
+			items = new ComboBoxExItemCollection(null, this);
+			items.Changed += new EventHandler(items_Changed);
+		}
+
+		public ImageList ImageList
+		{
+			get { return imgList; }
+			set
+			{
+				imgList = value;
+				items.ImageList = value;
+				if(value!=null) ItemHeight = Math.Max(value.ImageSize.Height, Font.Height);
+				Invalidate();
+			}
+		}
+
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		public new ComboBoxExItemCollection Items
+		{
+			get { return items; }
+		}
+
+		/// <summary>
+		/// Each level indents the item by the width of one image.
+		/// </summary>
+		protected override void OnDrawItem(DrawItemEventArgs e)
+		{
+			e.DrawBackground();
+			e.DrawFocusRectangle();
+			if(e.Index<0) return;
+
+			ComboBoxExItem item = items[e.Index];
+			int imageWidth = imgList!=null ? imgList.ImageSize.Width : 0;
+			int x = e.Bounds.Left + item.Level*imageWidth;
+			if(imgList!=null && item.ImageIndex>=0 && item.ImageIndex<imgList.Images.Count)
+				imgList.Draw(e.Graphics, x, e.Bounds.Top, item.ImageIndex);
+			x += imageWidth;
+
+			SolidBrush brush = new SolidBrush(e.ForeColor);
+			e.Graphics.DrawString(item.Text, e.Font, brush, x, e.Bounds.Top);
+			brush.Dispose();
+		}
+
+		private void items_Changed(object sender, EventArgs e)
+		{
+			Invalidate();
+		}
+	} // End of ComboBoxEx
 }
