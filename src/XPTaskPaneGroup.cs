@@ -16,6 +16,16 @@ namespace Cylerio.NETXP.Controls
 
 		private int lastHeight;
 
+		public XPTaskPaneGroup()
+		{
+			lastHeight = Height;
+		}
+
+		protected override System.Drawing.Size DefaultSize
+		{
+			get { return new System.Drawing.Size(150, 100); }
+		}
+
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			base.OnSizeChanged(e);
