@@ -118,6 +118,8 @@ namespace Cylerio.NETXP.Controls
 		/// </summary>
 		protected override void OnClear()
 		{
+			foreach (CommandBarItem i in this)
+				i.Changed -= new EventHandler(item_Changed);
 			base.OnClear ();
 		}
 
@@ -136,6 +138,7 @@ namespace Cylerio.NETXP.Controls
 		protected override void OnInsertComplete(int index, object value)
 		{
 			((CommandBarItem)value).ImageList = imgList;
+			((CommandBarItem)value).Changed += new EventHandler(item_Changed);
 			base.OnInsertComplete (index, value);
 			RaiseChanged();
 		}
@@ -145,6 +148,7 @@ namespace Cylerio.NETXP.Controls
 		/// </summary>
 		protected override void OnRemoveComplete(int index, object value)
 		{
+			((CommandBarItem)value).Changed -= new EventHandler(item_Changed);
 			base.OnRemoveComplete (index, value);
 			RaiseChanged();
 		}
@@ -155,6 +159,8 @@ namespace Cylerio.NETXP.Controls
 		protected override void OnSetComplete(int index, object oldValue, object newValue)
 		{
 			((CommandBarItem)newValue).ImageList = imgList;
+			((CommandBarItem)oldValue).Changed -= new EventHandler(item_Changed);
+			((CommandBarItem)newValue).Changed += new EventHandler(item_Changed);
 			base.OnSetComplete (index, oldValue, newValue);
 			RaiseChanged();
 		}
@@ -367,6 +373,14 @@ namespace Cylerio.NETXP.Controls
 
 				return (CommandBarItem[])children.ToArray(typeof(CommandBarItem));
 			}
+		}
+
+		/// <summary>
+		/// Relays a change of an item, so that it climbs the tree to the top-level items.
+		/// </summary>
+		private void item_Changed(object sender, EventArgs e)
+		{
+			RaiseChanged();
 		}
 
 		/// <summary>
