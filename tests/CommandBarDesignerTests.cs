@@ -116,7 +116,7 @@ namespace Cylerio.NETXP.Controls.Tests
 			Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle());
 		}
 
-		public new void Dispose()
+		public override void Dispose()
 		{
 			surface.Dispose();
 			base.Dispose();

@@ -49,7 +49,7 @@ namespace Cylerio.NETXP.Controls.Tests
 			Assert.True(Has(Save(graph, ".bmp", ImageFormat.Bmp), Color.Lime));
 
 			graph.Clear();
-			Assert.Equal(0, graph.GraphItems.Count);
+			Assert.Empty(graph.GraphItems);
 			Assert.False(Has(Save(graph, ".png", ImageFormat.Png), Color.Red));
 		}
 

@@ -38,7 +38,7 @@ namespace Cylerio.NETXP.Controls.Tests
 			return bmp;
 		}
 
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			form.Dispose();
 		}
