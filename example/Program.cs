@@ -41,11 +41,12 @@ namespace Example
 			button.Text = "&XP Button";
 			button.Bounds = new Rectangle(10, 40, 110, 28);
 			CheckBoxEx check = new CheckBoxEx();
-			check.Text = "Check&BoxEx";
+			check.Text = "&CheckBoxEx";
 			check.Bounds = new Rectangle(130, 44, 110, 22);
 
 			ComboBoxEx combo = new ComboBoxEx();
 			combo.Bounds = new Rectangle(10, 80, 230, 24);
+			combo.DropDownStyle = ComboBoxStyle.DropDownList;
 			combo.ImageList = images;
 			combo.Items.AddRange(new ComboBoxExItem[] {
 				new ComboBoxExItem(0, "Drives", 0), new ComboBoxExItem(1, "C:", 1),
