@@ -41,9 +41,7 @@ namespace Cylerio.NETXP.Controls.Tests
 		{
 			ComboBoxEx combo = Put(new ComboBoxEx());
 			ImageList images = new ImageList();
-			Bitmap red = new Bitmap(16, 16);
-			using(Graphics g = Graphics.FromImage(red)) g.Clear(Color.Red);
-			images.Images.Add(red);
+			images.Images.Add(Red());
 			combo.ImageList = images;
 			combo.Items.Add(new ComboBoxExItem(0, "two", 2));
 

@@ -150,9 +150,7 @@ namespace Cylerio.NETXP.Controls.Tests
 			CommandBarItem top = Item("top", Item("middle", leaf));
 			Bar(top);
 			ImageList images = new ImageList();
-			Bitmap red = new Bitmap(16, 16);
-			using(Graphics g = Graphics.FromImage(red)) g.Clear(Color.Red);
-			images.Images.Add(red);
+			images.Images.Add(Red());
 			bar.ImageList = images;
 			Assert.Same(images, leaf.ImageList);
 

@@ -67,10 +67,8 @@ namespace Cylerio.NETXP.Controls.Tests
 		{
 			XPictureBox picture = Put(new XPictureBox());
 			ImageList list = new ImageList();
-			Bitmap red = new Bitmap(16, 16);
-			using(Graphics g = Graphics.FromImage(red)) g.Clear(Color.Red);
 			list.Images.Add(new Bitmap(16, 16));
-			list.Images.Add(red);
+			list.Images.Add(Red());
 			picture.ImageList = list;
 			picture.Size = new Size(32, 32);
 

@@ -27,6 +27,13 @@ namespace Cylerio.NETXP.Controls.Tests
 			return false;
 		}
 
+		Graph NewGraph()
+		{
+			Graph graph = Put(new Graph());
+			graph.Size = new Size(320, 240);
+			return graph;
+		}
+
 		static GraphItem Item(double value, Color color)
 		{
 			GraphItem item = new GraphItem();
@@ -40,8 +47,7 @@ namespace Cylerio.NETXP.Controls.Tests
 		[Fact]
 		public void BarsDrawFlatAnd3DAndClearEmpties()
 		{
-			Graph graph = Put(new Graph());
-			graph.Size = new Size(320, 240);
+			Graph graph = NewGraph();
 			graph.GraphItems.Add(Item(50, Color.Red));
 			graph.GraphItems.Add(Item(20, Color.Lime));
 			Assert.True(Has(Save(graph, ".png", ImageFormat.Png), Color.Red));
@@ -56,8 +62,7 @@ namespace Cylerio.NETXP.Controls.Tests
 		[Fact]
 		public void LinePlotsPointsAndLineOfBestFit()
 		{
-			Graph graph = Put(new Graph());
-			graph.Size = new Size(320, 240);
+			Graph graph = NewGraph();
 			graph.Type = GraphType.Line;
 			graph.fMaxX = graph.fMaxY = 10;
 			graph.LineColor = Color.Blue;
@@ -76,12 +81,10 @@ namespace Cylerio.NETXP.Controls.Tests
 		[Fact]
 		public void PieDrawsSlices()
 		{
-			Graph graph = Put(new Graph());
-			graph.Size = new Size(320, 240);
+			Graph graph = NewGraph();
 			graph.Type = GraphType.Pie;
 			graph.GraphItems.Add(Item(270, Color.Red));
 			graph.GraphItems.Add(Item(90, Color.Blue));
-			graph.Refresh();
 			Bitmap bmp = Save(graph, ".png", ImageFormat.Png);
 			Assert.True(Has(bmp, Color.Red));
 			Assert.True(Has(bmp, Color.Blue));

@@ -31,6 +31,13 @@ namespace Cylerio.NETXP.Controls.Tests
 			return m.Invoke(target, args);
 		}
 
+		protected static Bitmap Red()
+		{
+			Bitmap red = new Bitmap(16, 16);
+			using(Graphics g = Graphics.FromImage(red)) g.Clear(Color.Red);
+			return red;
+		}
+
 		protected static Bitmap Draw(Control control)
 		{
 			Bitmap bmp = new Bitmap(control.Width, control.Height);
