@@ -152,19 +152,9 @@ namespace Cylerio.NETXP.Controls
 		}
 
 		/// <summary>
-		/// Every change in the tree of items reaches here through the top-level items.
+		/// Every change in the tree of items reaches here: the collection relays its items' changes.
 		/// </summary>
 		private void items_Changed(object sender, EventArgs e)
-		{
-			foreach(CommandBarItem item in items)
-			{
-				item.Changed -= new EventHandler(item_Changed);
-				item.Changed += new EventHandler(item_Changed);
-			}
-			Invalidate();
-		}
-
-		private void item_Changed(object sender, EventArgs e)
 		{
 			Invalidate();
 		}
