@@ -102,7 +102,8 @@ namespace Example
 			grid.Bounds = new Rectangle(10, 420, 780, 130);
 			form.Controls.AddRange(new Control[] { grid, pane, next, pages, tabs, picture, graph, combo, check, button, bar });
 			foreach(Control control in form.Controls)
-				Watch(control);
+				if(control != grid)
+					Watch(control);
 			Application.Run(form);
 		}
 
