@@ -133,7 +133,7 @@ namespace Cylerio.NETXP.Controls
 		
 		private ImageList imgList;
 		/// <summary>
-		/// Changing the list pushes it to every item held in the inner list.
+		/// Changing the list pushes it to every item held in the owner's Items.
 		/// </summary>
 		public ImageList ImageList
 		{
@@ -143,7 +143,7 @@ namespace Cylerio.NETXP.Controls
 				if(imgList!=value)
 				{
 					imgList = value;
-					foreach(ComboBoxExItem item in this)
+					foreach(ComboBoxExItem item in owner.Items)
 						item.ImageList = imgList;
 				}
 			}
@@ -152,8 +152,8 @@ namespace Cylerio.NETXP.Controls
 		private ComboBox owner;
 		public ComboBoxExItemCollection(ImageList imgList, ComboBox owner)
 		{
-			ImageList = imgList;
 			this.owner = owner;
+			ImageList = imgList;
 		}
 
 		/// <summary>
@@ -226,6 +226,7 @@ namespace Cylerio.NETXP.Controls
 		
 		public void Insert(int index, ComboBoxExItem item)
 		{
+			item.ImageList = imgList;
 			owner.Items.Insert(index, item);
 			RaiseChanged();
 		}
@@ -268,6 +269,7 @@ namespace Cylerio.NETXP.Controls
 			get { return (ComboBoxExItem)owner.Items[index]; }
 			set
 			{
+				value.ImageList = imgList;
 				owner.Items[index] = value;
 				RaiseChanged();
 			}

@@ -50,6 +50,9 @@ namespace Cylerio.NETXP.Controls.Tests
 				Call(combo, "OnDrawItem", new DrawItemEventArgs(g, combo.Font, new Rectangle(0, 0, 120, 16), 0, DrawItemState.None, Color.Black, Color.White));
 			Assert.NotEqual(Color.Red.ToArgb(), bmp.GetPixel(8, 8).ToArgb());
 			Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(40, 8).ToArgb());
+			ComboBoxExItem inserted = new ComboBoxExItem(0, "one", 0);
+			combo.Items.Insert(0, inserted);
+			Assert.Same(images, inserted.ImageList);
 			combo.DroppedDown = true;
 			Application.DoEvents();
 		}
