@@ -8,14 +8,20 @@ using System.Windows.Forms;
 namespace Cylerio.NETXP.Controls
 {
 	/// <summary>
-	/// Raises Changed after every clear, insert, remove and set, and also when any item added
-	/// through Add changes one of its own properties.
+	/// Raises Changed after every clear, insert, remove and set, and also when any item it holds
+	/// changes one of its own properties.
 	/// </summary>
 	[Serializable]
 	public class GraphItemCollection : System.Collections.CollectionBase
 	{
 		public event EventHandler Changed;
 
+		protected override void OnClear()
+		{
+			foreach(GraphItem item in this)
+				item.Changed -= new EventHandler(this.item_Changed);
+			base.OnClear();
+		}
 		protected override void OnClearComplete()
 		{
 			base.OnClearComplete();
@@ -29,11 +35,14 @@ namespace Cylerio.NETXP.Controls
 		}
 		protected override void OnRemoveComplete(int index, object value)
 		{
+			((GraphItem)value).Changed -= new EventHandler(this.item_Changed);
 			base.OnRemoveComplete(index, value);
 			RaiseChanged();
 		}
 		protected override void OnSetComplete(int index, object oldValue, object newValue)
 		{
+			((GraphItem)oldValue).Changed -= new EventHandler(this.item_Changed);
+			((GraphItem)newValue).Changed += new EventHandler(this.item_Changed);
 			base.OnSetComplete(index, oldValue, newValue);
 			RaiseChanged();
 		}
@@ -46,17 +55,16 @@ namespace Cylerio.NETXP.Controls
 		{
 			item.Changed += new EventHandler(this.item_Changed);
 			int r = List.Add(item);
-			RaiseChanged();
 			return r;
 		}
 
 		/// <summary>
-		/// Setting through the indexer does not subscribe to the new item's Changed event.
+		/// Setting through the indexer moves the subscription from the old item to the new one.
 		/// </summary>
 		public GraphItem this[int index]
 		{
 			get { return (GraphItem)List[index]; }
-			set { List[index] = value; RaiseChanged(); }
+			set { List[index] = value; }
 		}
 
 		private void RaiseChanged()
