@@ -496,44 +496,55 @@ namespace Cylerio.NETXP.Controls
 			this.Height = height;
 
 			Graphics g = System.Drawing.Graphics.FromImage(img);
-			Redraw(g,this.ClientRectangle,true);
-			g.Dispose();
+			try
+			{
+				Redraw(g,this.ClientRectangle,true);
+			}
+			finally
+			{
+				g.Dispose();
 
-			this.Width = ow;
-			this.Height = oh;
+				this.Width = ow;
+				this.Height = oh;
 
-			Dock = ods;
+				Dock = ods;
+			}
 
 			// The format comes from a case-sensitive check of the extension only, so ".PNG" or any
 			// other name falls through to BMP.
-			if(filename.EndsWith(".gif")){
-				img.Save(filename,System.Drawing.Imaging.ImageFormat.Gif);
-			}else
-				if(filename.EndsWith(".jpg")){
-				img.Save(filename,System.Drawing.Imaging.ImageFormat.Jpeg);
-			}else
-				if(filename.EndsWith(".png")){
-				img.Save(filename,System.Drawing.Imaging.ImageFormat.Png);
-			}else
-				if(filename.EndsWith(".bmp")){
-				img.Save(filename,System.Drawing.Imaging.ImageFormat.Bmp);
-			}else
-				if(filename.EndsWith(".emf")){
-				img.Save(filename,System.Drawing.Imaging.ImageFormat.Emf);
-			}else
-				if(filename.EndsWith(".ico")){
-				img.Save(filename,System.Drawing.Imaging.ImageFormat.Icon);
-			}else
-				if(filename.EndsWith(".tif")){
-				img.Save(filename,System.Drawing.Imaging.ImageFormat.Tiff);
-			}else
-				if(filename.EndsWith(".wmf")){
-				img.Save(filename,System.Drawing.Imaging.ImageFormat.Wmf);
-			}else{
-				 img.Save(filename,System.Drawing.Imaging.ImageFormat.Bmp);
+			try
+			{
+				if(filename.EndsWith(".gif")){
+					img.Save(filename,System.Drawing.Imaging.ImageFormat.Gif);
+				}else
+					if(filename.EndsWith(".jpg")){
+					img.Save(filename,System.Drawing.Imaging.ImageFormat.Jpeg);
+				}else
+					if(filename.EndsWith(".png")){
+					img.Save(filename,System.Drawing.Imaging.ImageFormat.Png);
+				}else
+					if(filename.EndsWith(".bmp")){
+					img.Save(filename,System.Drawing.Imaging.ImageFormat.Bmp);
+				}else
+					if(filename.EndsWith(".emf")){
+					img.Save(filename,System.Drawing.Imaging.ImageFormat.Emf);
+				}else
+					if(filename.EndsWith(".ico")){
+					img.Save(filename,System.Drawing.Imaging.ImageFormat.Icon);
+				}else
+					if(filename.EndsWith(".tif")){
+					img.Save(filename,System.Drawing.Imaging.ImageFormat.Tiff);
+				}else
+					if(filename.EndsWith(".wmf")){
+					img.Save(filename,System.Drawing.Imaging.ImageFormat.Wmf);
+				}else{
+					 img.Save(filename,System.Drawing.Imaging.ImageFormat.Bmp);
+				}
 			}
-
-			img.Dispose();
+			finally
+			{
+				img.Dispose();
+			}
 		}
 
 		/// <summary>
