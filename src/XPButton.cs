@@ -551,6 +551,13 @@ namespace Cylerio.NETXP.Controls
 								pe.Graphics.DrawRectangle( p, this.ClientRectangle.X, this.ClientRectangle.Y, this.ClientRectangle.Width-1, this.ClientRectangle.Height-1 );
 								p.Dispose();
 							}
+							else
+							{
+								// The fill below leaves a one pixel ring, which gets BackColor.
+								SolidBrush _sbBack = new SolidBrush(this.BackColor);
+								pe.Graphics.FillRectangle(_sbBack, this.ClientRectangle);
+								_sbBack.Dispose();
+							}
 							SolidBrush _sb6 = new SolidBrush(C6);
 							// This first fill is covered at once by the second fill at 546 over
 							// the same rectangle, so only the Highlight/Window blend shows.
@@ -617,6 +624,13 @@ namespace Cylerio.NETXP.Controls
 								Pen p = new Pen( System.Drawing.SystemColors.Highlight, (this.isDefault ? 2 : 1) );
 								pe.Graphics.DrawRectangle( p, this.ClientRectangle.X, this.ClientRectangle.Y, this.ClientRectangle.Width-1, this.ClientRectangle.Height-1 );
 								p.Dispose();
+							}
+							else
+							{
+								// The fill below leaves a one pixel ring, which gets BackColor.
+								SolidBrush _sbBack = new SolidBrush(this.BackColor);
+								pe.Graphics.FillRectangle(_sbBack, this.ClientRectangle);
+								_sbBack.Dispose();
 							}
 							// Modify factor
 							// 208 is the only value that I could see
