@@ -77,6 +77,12 @@ namespace Cylerio.NETXP.Controls
 		protected override void OnCreateHandle()
 		{
 			base.OnCreateHandle ();
+			// A recreated handle comes here again, so the old subscriptions go first.
+			((CommandBar)Control).ItemDblClk -= new EventHandler(OnDblClk);
+			((CommandBar)Control).SelectedItemChanged -= 
+				new EventHandler(CommandBarDesigner_SelectedItemChanged);
+			((CommandBar)Control).ExitLiveMode -= 
+				new EventHandler(CommandBarDesigner_ExitLiveMode);
 			((CommandBar)Control).ItemDblClk += new EventHandler(OnDblClk);
 			((CommandBar)Control).SelectedItemChanged += 
 				new EventHandler(CommandBarDesigner_SelectedItemChanged);
