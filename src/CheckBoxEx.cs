@@ -212,6 +212,7 @@ namespace Cylerio.NETXP.Controls
 			SolidBrush brush = new SolidBrush(TextColor);
 			graphics.DrawString(Text, Font, brush, 14.0f, Height/2, format);
 			brush.Dispose();
+			format.Dispose();
 			// Bit 1 means focus cues are hidden. For example, with a font height of 13 and Height
 			// 17, the focus rectangle is 15 high and its top is 17/2 - 15/2 = 8 - 7 = 1.
 			if(Focused && (Win32.SendMessage(Handle, Win32.WM_QUERYUISTATE, 0, 0)&1)==0)
