@@ -290,7 +290,6 @@ namespace Cylerio.NETXP.Controls
 	/// </summary>
 	public class ComboBoxEx : ComboBox
 	{
-		private ImageList imgList;
 		private ComboBoxExItemCollection items;
 
 		public ComboBoxEx()
@@ -302,10 +301,9 @@ namespace Cylerio.NETXP.Controls
 
 		public ImageList ImageList
 		{
-			get { return imgList; }
+			get { return items.ImageList; }
 			set
 			{
-				imgList = value;
 				items.ImageList = value;
 				if(value!=null) ItemHeight = Math.Max(value.ImageSize.Height, Font.Height);
 				Invalidate();
@@ -328,6 +326,7 @@ namespace Cylerio.NETXP.Controls
 			if(e.Index<0) return;
 
 			ComboBoxExItem item = items[e.Index];
+			ImageList imgList = items.ImageList;
 			int imageWidth = imgList!=null ? imgList.ImageSize.Width : 0;
 			int x = e.Bounds.Left + item.Level*imageWidth;
 			if(imgList!=null && item.ImageIndex>=0 && item.ImageIndex<imgList.Images.Count)
