@@ -21,7 +21,7 @@ namespace Cylerio.NETXP.Controls
 		/// <summary>
 		/// The color of the header text
 		/// </summary>
-		private System.Drawing.Color c1 = SystemColors.ActiveCaption;
+		private System.Drawing.Color headerColor = SystemColors.ActiveCaption;
 
 		[Category("Appearance")]
 		/// <summary>
@@ -31,11 +31,11 @@ namespace Cylerio.NETXP.Controls
 		{
 			get
 			{
-				return c1;
+				return headerColor;
 			}
 			set
 			{
-				c1 = value;
+				headerColor = value;
 				Refresh();
 			}
 		}
@@ -43,7 +43,7 @@ namespace Cylerio.NETXP.Controls
 		/// <summary>
 		/// The font for the header
 		/// </summary>
-		private Font f1 = new Font("Arial",16,GraphicsUnit.Pixel);
+		private Font headerFont = new Font("Arial",16,GraphicsUnit.Pixel);
 
 		[Category("Appearance")]
 		/// <summary>
@@ -53,7 +53,7 @@ namespace Cylerio.NETXP.Controls
 		{
 			get
 			{
-				return f1;
+				return headerFont;
 			}
 			set
 			{
@@ -61,11 +61,11 @@ namespace Cylerio.NETXP.Controls
 				// painting always has a font to use.
 				if(value==null)
 				{
-					f1 = new Font("Arial",16,GraphicsUnit.Pixel);
+					headerFont = new Font("Arial",16,GraphicsUnit.Pixel);
 				}
 				else
 				{
-					f1 = value;
+					headerFont = value;
 				}
 				Refresh();
 			}
@@ -74,9 +74,9 @@ namespace Cylerio.NETXP.Controls
 		/// <summary>
 		/// The font for the axis labels
 		/// </summary>
-		private Font f2 = new Font(DefaultFont, FontStyle.Bold);
+		private Font axisLabelFont = new Font(DefaultFont, FontStyle.Bold);
 
-		private Color c2;
+		private Color xAxisColor;
 
 		[Category("Appearance")]
 		/// <summary>
@@ -86,16 +86,16 @@ namespace Cylerio.NETXP.Controls
 		{
 			get
 			{
-				return c2;
+				return xAxisColor;
 			}
 			set
 			{
-				c2 = value;
+				xAxisColor = value;
 				Refresh();
 			}
 		}
 
-		private Color c3;
+		private Color yAxisColor;
 
 		[Category("Appearance")]
 		/// <summary>
@@ -105,16 +105,16 @@ namespace Cylerio.NETXP.Controls
 		{
 			get
 			{
-				return c3;
+				return yAxisColor;
 			}
 			set
 			{
-				c3 = value;
+				yAxisColor = value;
 				Refresh();
 			}
 		}
 
-		private string s1;
+		private string xAxisLabel;
 
 		[Category("Appearance")]
 		/// <summary>
@@ -124,16 +124,16 @@ namespace Cylerio.NETXP.Controls
 		{
 			get
 			{
-				return s1;
+				return xAxisLabel;
 			}
 			set
 			{
-				s1 = value;
+				xAxisLabel = value;
 				Refresh();
 			}
 		}
 
-		private string s2;
+		private string yAxisLabel;
 
 		[Category("Appearance")]
 		/// <summary>
@@ -143,11 +143,11 @@ namespace Cylerio.NETXP.Controls
 		{
 			get
 			{
-				return s2;
+				return yAxisLabel;
 			}
 			set
 			{
-				s2 = value;
+				yAxisLabel = value;
 				Refresh();
 			}
 		}
@@ -160,27 +160,27 @@ namespace Cylerio.NETXP.Controls
 		{
 			get
 			{
-				return f2;
+				return axisLabelFont;
 			}
 			set
 			{
 				// A null value is replaced with a bold copy of the control's current Font.
 				if(value == null)
 				{
-					f2 = new Font(this.Font, FontStyle.Bold);
+					axisLabelFont = new Font(this.Font, FontStyle.Bold);
 				}
 				else
 				{
-					f2 = value;
+					axisLabelFont = value;
 				}
 				Refresh();
 			}
 		}
 
 		/// <summary>
-		/// The Bar Graph Item Collection
+		/// The item collection, for bar, line and pie graphs alike
 		/// </summary>
-		private GraphItemCollection bgic = new GraphItemCollection();
+		private GraphItemCollection graphItems = new GraphItemCollection();
 
 		/// <summary>
 		/// Is the graph's outline 3d?
@@ -314,7 +314,7 @@ namespace Cylerio.NETXP.Controls
 			}
 		}
 
-		private Color c4;
+		private Color lineColor;
 
 		[Category("Appearance")]
 		/// <summary>
@@ -324,16 +324,16 @@ namespace Cylerio.NETXP.Controls
 		{
 			get
 			{
-				return c4;
+				return lineColor;
 			}
 			set
 			{
-				c4 = value;
+				lineColor = value;
 				Refresh();
 			}
 		}
 
-		private Color c5;
+		private Color lobfColor;
 
 		[Category("Appearance")]
 		/// <summary>
@@ -343,11 +343,11 @@ namespace Cylerio.NETXP.Controls
 		{
 			get
 			{
-				return c5;
+				return lobfColor;
 			}
 			set
 			{
-				c5 = value;
+				lobfColor = value;
 				Refresh();
 			}
 		}
@@ -384,13 +384,13 @@ namespace Cylerio.NETXP.Controls
 
 		[Category("Data"), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		/// <summary>
-		/// The graph's Bar Graph Item Collection
+		/// The graph's item collection
 		/// </summary>
 		public Cylerio.NETXP.Controls.GraphItemCollection GraphItems
 		{
 			get
 			{
-				return bgic;
+				return graphItems;
 			}
 		}
 
@@ -399,8 +399,8 @@ namespace Cylerio.NETXP.Controls
 		/// </summary>
 		public Graph()
 		{
-			// Any change to the item collection triggers a repaint through bgic_Changed.
-			bgic.Changed += new EventHandler(bgic_Changed);
+			// Any change to the item collection triggers a repaint through graphItems_Changed.
+			graphItems.Changed += new EventHandler(graphItems_Changed);
 
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
@@ -413,10 +413,10 @@ namespace Cylerio.NETXP.Controls
 			SetStyle(ControlStyles.UserPaint,true);
 			SetStyle(ControlStyles.AllPaintingInWmPaint,true);
 
-			c2 = this.ForeColor;
-			c3 = this.ForeColor;
-			s1 = "X axis";
-			s2 = "Y axis";
+			xAxisColor = this.ForeColor;
+			yAxisColor = this.ForeColor;
+			xAxisLabel = "X axis";
+			yAxisLabel = "Y axis";
 		}
 
 		/// <summary>
@@ -457,10 +457,10 @@ namespace Cylerio.NETXP.Controls
 		/// <param name="y">The yvalue of the point</param>
 		public void PlotPoint(double x, double y)
 		{
-			GraphItem bgi = new GraphItem();
-			bgi.X = x;
-			bgi.Y = y;
-			bgic.Add(bgi);
+			GraphItem item = new GraphItem();
+			item.X = x;
+			item.Y = y;
+			graphItems.Add(item);
 			Refresh();
 		}
 
@@ -469,7 +469,7 @@ namespace Cylerio.NETXP.Controls
 		/// </summary>
 		public void Clear()
 		{
-			bgic.Clear();
+			graphItems.Clear();
 			Refresh();
 		}
 
@@ -786,7 +786,7 @@ namespace Cylerio.NETXP.Controls
 				// with 4 items of gap 25 leaves 320 - 125 = 195, so each bar is 48.75 wide.
 				barmax -= (GraphItems.Count+1) * barWidth;
 
-				float barDistance = ((float)barmax)/GraphItems.Count;
+				float barDistance = barmax/GraphItems.Count;
 
 				int itemc = 0;
 				
@@ -807,7 +807,7 @@ namespace Cylerio.NETXP.Controls
 
 					// Bars less than one pixel tall are not filled or outlined, which also keeps
 					// the Rectangle heights here from being zero.
-					if(Math.Abs((decimal)height)>(decimal)1)
+					if(Math.Abs((decimal)height)>1)
 					{
 						// In 3D mode the face is 12 pixels narrower so the side panel drawn below
 						// fits inside the bar's slot.
@@ -1102,10 +1102,10 @@ namespace Cylerio.NETXP.Controls
 				// This joins only the first and last points in the collection rather than fitting
 				// all of them, and it needs at least three points. Only the start point is checked
 				// against the plot bounds.
-				if(lobf && bgic.Count > 2)
+				if(lobf && graphItems.Count > 2)
 				{
-					GraphItem lb = bgic[0];
-					GraphItem le = bgic[bgic.Count-1];
+					GraphItem lb = graphItems[0];
+					GraphItem le = graphItems[graphItems.Count-1];
 
 					newPoint.X = (int)((le.X / (maxX - minX)) * (base.Width - 68));
 					newPoint.X -= (int)((minX / (maxX - minX)) * (base.Width - 68));
@@ -1158,7 +1158,7 @@ namespace Cylerio.NETXP.Controls
 
 				Pen p = new Pen(Color.FromArgb(127,0,0,0));
 
-				foreach(GraphItem gi in bgic)
+				foreach(GraphItem gi in graphItems)
 				{
 					sb = new SolidBrush(gi.BarColor);
 
@@ -1176,7 +1176,7 @@ namespace Cylerio.NETXP.Controls
 
 				curPos = 0;
 
-				foreach(GraphItem gi in bgic)
+				foreach(GraphItem gi in graphItems)
 				{
 					LinearGradientBrush lgb = new LinearGradientBrush(new PointF(8,yStart),new PointF(base.ClientRectangle.Width-16,base.ClientRectangle.Height-yStart-8),gi.GradientTop,gi.GradientBottom);
 
@@ -1196,7 +1196,7 @@ namespace Cylerio.NETXP.Controls
 
 				curPos = 0;
 
-				foreach(GraphItem gi in bgic)
+				foreach(GraphItem gi in graphItems)
 				{
 					double rY = ((base.Height-16-yStart)/2d);
 					double rX = ((base.Width-17)/2d);
@@ -1205,18 +1205,15 @@ namespace Cylerio.NETXP.Controls
 					double rX2 = rX + 8;
 
 					// The label anchor is placed halfway between the ellipse centre and a point
-					// beyond the rim along the slice's mid-angle; x4 is built from the vertical
-					// centre with Sin and y4 from the horizontal centre with Cos, and the two are
-					// swapped when the RectangleF is built below, so the names do not match the
-					// axes they end up on.
-					double x4 = rY2 + ((rY/rX+1)/2) * rY * Math.Sin((curPos+gi.Value/2)*Math.PI/180)*rX/rY;
-					double y4 = rX2 + ((rY/rX+1)/2) * rY * Math.Cos((curPos+gi.Value/2)*Math.PI/180)*rX/rY;
+					// beyond the rim along the slice's mid-angle.
+					double y4 = rY2 + ((rY/rX+1)/2) * rY * Math.Sin((curPos+gi.Value/2)*Math.PI/180)*rX/rY;
+					double x4 = rX2 + ((rY/rX+1)/2) * rY * Math.Cos((curPos+gi.Value/2)*Math.PI/180)*rX/rY;
 
 					sb = new SolidBrush(this.ForeColor);
 					// Each slice's Value is read as degrees, so Value/3.6 turns it into a
 					// percentage of a full circle; 90 degrees shows as 25%, whatever the other
 					// items add up to.
-					g.DrawString(gi.AxisLabel+": "+AutoRound(gi.Value/3.6)+"%",this.Font,sb,new RectangleF((float)((y4+rX2)/2),(float)((x4+rY2)/2),base.Width/2,base.Height/2));
+					g.DrawString(gi.AxisLabel+": "+AutoRound(gi.Value/3.6)+"%",this.Font,sb,new RectangleF((float)((x4+rX2)/2),(float)((y4+rY2)/2),base.Width/2,base.Height/2));
 
 					sb.Dispose();
 
@@ -1239,7 +1236,7 @@ namespace Cylerio.NETXP.Controls
 		/// </summary>
 		/// <param name="sender">Who fired the event?</param>
 		/// <param name="e">Some general arguments</param>
-		private void bgic_Changed(object sender, EventArgs e)
+		private void graphItems_Changed(object sender, EventArgs e)
 		{
 			Refresh();
 		}
