@@ -169,7 +169,7 @@ namespace Cylerio.NETXP.Controls
 			{
 				// The theme handle is released only on an explicit dispose; a finalizer-only
 				// release leaves it open.
-				if (hTheme!=(IntPtr)0) Win32.CloseThemeData (hTheme);
+				if (hTheme!=IntPtr.Zero) Win32.CloseThemeData (hTheme);
 				if (components != null)	components.Dispose();
 			}
 			base.Dispose(disposing);
@@ -375,10 +375,10 @@ namespace Cylerio.NETXP.Controls
 			{
 				// Closing the handle and zeroing it makes the next OnPaint reopen the theme data
 				// for the new theme; without the reset a stale handle would be drawn with.
-				if(hTheme!=(IntPtr)0)
+				if(hTheme!=IntPtr.Zero)
 				{
 					Win32.CloseThemeData (hTheme);
-					hTheme = (IntPtr) 0;
+					hTheme = IntPtr.Zero;
 				}
 				Invalidate();
 			}
@@ -395,11 +395,11 @@ namespace Cylerio.NETXP.Controls
 			// if themes are inactive hTheme stays zero and the flat drawing below is used.
 			if(IsCompatibleOS)
 				// check for OS Theme implementation
-				if(Win32.IsThemeActive() == 1 && hTheme == (IntPtr)0) 
+				if(Win32.IsThemeActive() == 1 && hTheme == IntPtr.Zero) 
 					// load a new theme if not already loaded
 					hTheme = Win32.OpenThemeData (Handle, "Button");
 
-			if(hTheme != (IntPtr)0) 
+			if(hTheme != IntPtr.Zero) 
 			{
 				// get a hDC to draw with
 				Graphics g = pe.Graphics;
@@ -429,31 +429,13 @@ namespace Cylerio.NETXP.Controls
 						case DrawingModes.Normal:
 							if( !this.toolbarBtn ) 
 							{
-								// Modify color
-								SolidBrush sb = new SolidBrush(System.Drawing.SystemColors.ActiveCaption);
-								Color C1 = sb.Color;
-								sb.Dispose();
-
-								// Modify color
-								SolidBrush sb2 = new SolidBrush( this.BackColor );
-								Color C2 = sb2.Color;
-								sb2.Dispose();
-
-								// Modify color
-								SolidBrush sb3 = new SolidBrush( System.Drawing.SystemColors.ControlLightLight );
-								Color C3 = sb3.Color;
-								sb3.Dispose();
+								Color back = this.BackColor;
+								Color light = System.Drawing.SystemColors.ControlLightLight;
 
 								// Blend colors
-								double d1 = C2.R*0.7;
-								double d2 = C2.G*0.7;
-								double d3 = C2.B*0.7;
-								double d4 = C3.R*0.3;
-								double d5 = C3.G*0.3;
-								double d6 = C3.B*0.3;
-								C1 = Color.FromArgb((int)(d1+d4), (int)(d2+d5), (int)(d3+d6));
+								Color blend = Color.FromArgb((int)(back.R*0.7+light.R*0.3), (int)(back.G*0.7+light.G*0.3), (int)(back.B*0.7+light.B*0.3));
 
-								SolidBrush _sb = new SolidBrush(C1);		
+								SolidBrush _sb = new SolidBrush(blend);
 								pe.Graphics.FillRectangle(_sb, pe.ClipRectangle);
 								_sb.Dispose();
 
@@ -519,29 +501,11 @@ namespace Cylerio.NETXP.Controls
 							}
 							break;
 						case DrawingModes.Hover: 
-							// Modify color
-							SolidBrush sb6 = new SolidBrush(System.Drawing.SystemColors.ActiveCaption);
-							Color C6 = sb6.Color;
-							sb6.Dispose();
-
-							// Modify color
-							SolidBrush sb8 = new SolidBrush( this.BackColor );
-							Color C8 = sb8.Color;
-							sb8.Dispose();
-
-							// Modify color
-							SolidBrush sb9 = new SolidBrush( System.Drawing.SystemColors.ControlLightLight );
-							Color C9 = sb9.Color;
-							sb9.Dispose();
+							Color hoverBack = this.BackColor;
+							Color hoverLight = System.Drawing.SystemColors.ControlLightLight;
 
 							// Blend colors
-							double d10 = C8.R*0.7;
-							double d11 = C8.G*0.7;
-							double d12 = C8.B*0.7;
-							double d13 = C9.R*0.3;
-							double d14 = C9.G*0.3;
-							double d15 = C9.B*0.3; 
-							C6 = Color.FromArgb((int)(d10+d13), (int)(d11+d14), (int)(d12+d15));
+							Color hoverBlend = Color.FromArgb((int)(hoverBack.R*0.7+hoverLight.R*0.3), (int)(hoverBack.G*0.7+hoverLight.G*0.3), (int)(hoverBack.B*0.7+hoverLight.B*0.3));
 
 							if( !this.toolbarBtn ) 
 							{
@@ -558,29 +522,20 @@ namespace Cylerio.NETXP.Controls
 								pe.Graphics.FillRectangle(_sbBack, this.ClientRectangle);
 								_sbBack.Dispose();
 							}
-							SolidBrush _sb6 = new SolidBrush(C6);
-							// This first fill is covered at once by the second fill at 546 over
+							SolidBrush _sb6 = new SolidBrush(hoverBlend);
+							// This first fill is covered at once by the second fill below over
 							// the same rectangle, so only the Highlight/Window blend shows.
 							pe.Graphics.FillRectangle(_sb6, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
 							_sb6.Dispose();
 
-							// Modify color
-							C8 = System.Drawing.SystemColors.Highlight;
-
-							// Modify color
-							C9 = System.Drawing.SystemColors.Window;
+							Color hoverHighlight = System.Drawing.SystemColors.Highlight;
+							Color hoverWindow = System.Drawing.SystemColors.Window;
 
 							// Blend colors
-							double d17 = 0.3;
-							d10 = C8.R*d17;
-							d12 = C8.G*d17;
-							d14 = C8.B*d17;
-							d11 = C9.R*(1-d17);
-							d13 = C9.G*(1-d17);
-							d15 = C9.B*(1-d17);
-							C6 = Color.FromArgb(255, (int)(d10+d11), (int)(d12+d13), (int)(d14+d15));
+							double hoverFactor = 0.3;
+							hoverBlend = Color.FromArgb(255, (int)(hoverHighlight.R*hoverFactor+hoverWindow.R*(1-hoverFactor)), (int)(hoverHighlight.G*hoverFactor+hoverWindow.G*(1-hoverFactor)), (int)(hoverHighlight.B*hoverFactor+hoverWindow.B*(1-hoverFactor)));
 
-							_sb6 = new SolidBrush(C6);
+							_sb6 = new SolidBrush(hoverBlend);
 							pe.Graphics.FillRectangle(_sb6, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
 							_sb6.Dispose();
 
@@ -602,20 +557,8 @@ namespace Cylerio.NETXP.Controls
 							_sb8.Dispose();
 							break;
 						case DrawingModes.Pressed: 
-							// Modify color
-							SolidBrush sb10 = new SolidBrush(System.Drawing.SystemColors.ActiveCaption);
-							Color C15 = sb10.Color;
-							sb10.Dispose();
-
-							// Modify color
-							SolidBrush sb12 = new SolidBrush( System.Drawing.SystemColors.Highlight );
-							Color C12 = sb12.Color;
-							sb12.Dispose();
-
-							// Modify color
-							SolidBrush sb13 = new SolidBrush( System.Drawing.SystemColors.Window );
-							Color C13 = sb13.Color;
-							sb13.Dispose();
+							Color highlight = System.Drawing.SystemColors.Highlight;
+							Color window = System.Drawing.SystemColors.Window;
 
 							SolidBrush _sb10;
 
@@ -644,28 +587,16 @@ namespace Cylerio.NETXP.Controls
 							}
 
 							// Blend colors
-							double d19 = C12.R*factor;
-							double d22 = C12.G*factor;
-							double d25 = C12.B*factor;
-							double d20 = C13.R*(1-factor);
-							double d23 = C13.G*(1-factor);
-							double d26 = C13.B*(1-factor);
-							C15 = Color.FromArgb(255, (int)(d19+d20), (int)(d22+d23), (int)(d25+d26));
+							Color pressedBlend = Color.FromArgb(255, (int)(highlight.R*factor+window.R*(1-factor)), (int)(highlight.G*factor+window.G*(1-factor)), (int)(highlight.B*factor+window.B*(1-factor)));
 
-							_sb10 = new SolidBrush(C15);
+							_sb10 = new SolidBrush(pressedBlend);
 							pe.Graphics.FillRectangle(_sb10, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
 							_sb10.Dispose();
 
 							// Blend colors
-							d19 = C12.R*0.5;
-							d22 = C12.G*0.5;
-							d25 = C12.B*0.5;
-							d20 = C13.R*0.5;
-							d23 = C13.G*0.5;
-							d26 = C13.B*0.5;
-							C15 = Color.FromArgb(255, (int)(d19+d20), (int)(d22+d23), (int)(d25+d26));
+							pressedBlend = Color.FromArgb(255, (int)(highlight.R*0.5+window.R*0.5), (int)(highlight.G*0.5+window.G*0.5), (int)(highlight.B*0.5+window.B*0.5));
 
-							_sb10 = new SolidBrush(C15);
+							_sb10 = new SolidBrush(pressedBlend);
 							// The 50/50 blend overwrites the factor-based fill just drawn over the
 							// same rectangle, so only this one shows.
 							pe.Graphics.FillRectangle(_sb10, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
@@ -708,7 +639,7 @@ namespace Cylerio.NETXP.Controls
 
 				// draw image
 				if(this.Image!=null)
-					pe.Graphics.DrawImage(Image, bounds, 0, 0, Image.Width, Image.Height, GraphicsUnit.Pixel, (System.Drawing.Imaging.ImageAttributes)null, null, IntPtr.Zero );
+					pe.Graphics.DrawImage(Image, bounds, 0, 0, Image.Width, Image.Height, GraphicsUnit.Pixel, null, null, IntPtr.Zero );
 			}
 			catch( Exception ) 
 			{
