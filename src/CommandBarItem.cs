@@ -168,8 +168,8 @@ namespace Cylerio.NETXP.Controls
 						ImageList imgList, bool enabled, bool visible, bool check, 
 						CommandBarItemStyle style, 
 						CommandBarItemCollection items,
-						bool showText, bool ai, bool ad, 
-						 EventHandler onClick, EventHandler onSelect)
+						bool showText, bool allowUserInsert, bool allowUserDelete, 
+						 EventHandler onClick, EventHandler onDropDown)
 		{
 			// Unlike the public constructors, this one keeps the passed collection as is and does
 			// not subscribe to its Changed event, so child changes do not bubble up through this
@@ -184,7 +184,7 @@ namespace Cylerio.NETXP.Controls
 			this.check = check;
 			this.style = style;
 			this.showText = showText;
-			this.allowUserDelete = ad; allowUserInsert = ai;
+			this.allowUserDelete = allowUserDelete; this.allowUserInsert = allowUserInsert;
 			
 			// The collection is shared, not copied: a clone made by the copy constructor has the
 			// same child collection as its source.
@@ -193,9 +193,8 @@ namespace Cylerio.NETXP.Controls
 			if (onClick != null)
 				_onClick += onClick;
 			
-			// The onSelect handler is attached to DropDown, not to any select event.
-			if (onSelect != null)
-				_onDropDown += onSelect;
+			if (onDropDown != null)
+				_onDropDown += onDropDown;
 		}
 
 		/// <summary>
