@@ -156,15 +156,6 @@ namespace Cylerio.NETXP.Wrappers
 		}
 	}
 
-	public sealed class Const
-	{
-		public const int WM_THEMECHANGED = 0x031A;
-
-		private Const()
-		{
-		}
-	}
-
 	/// <summary>
 	/// Colours of the Windows XP colour schemes; TkPane1 is the task pane background.
 	/// </summary>

@@ -214,7 +214,7 @@ namespace Cylerio.NETXP.Controls
 			base.WndProc(ref m);
 			switch (m.Msg)
 			{
-				case Const.WM_THEMECHANGED:
+				case Win32.WM_THEMECHANGED:
 					this.Refresh();
 					break;
 			}
