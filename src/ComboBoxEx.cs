@@ -236,7 +236,6 @@ namespace Cylerio.NETXP.Controls
 		/// </summary>
 		public new void RemoveAt(int index)
 		{
-			ComboBoxExItem e = (ComboBoxExItem)owner.Items[index];
 			owner.Items.RemoveAt(index);
 			RaiseChanged();
 		}

@@ -99,15 +99,15 @@ namespace Cylerio.NETXP.Controls
 						pe.Graphics.CompositingQuality=System.Drawing.Drawing2D.CompositingQuality.HighSpeed;
 						pe.Graphics.CompositingMode=System.Drawing.Drawing2D.CompositingMode.SourceOver;
 						Rectangle r = new Rectangle(0,0,image.Width, image.Height);
-						// i and j are the image-to-client scale factors; a 200x100 image in a
-						// 100x50 client gives 2.0, so clip rectangle (10,10,20,20) reads source
-						// (20,20,40,40). A zero client width or height makes these infinite.
-						double i = (double) image.Width / (double) ClientRectangle.Width;
-						double j = (double) image.Height / (double) ClientRectangle.Height;
-						r.X = (int) ( pe.ClipRectangle.X * i );
-						r.Y = (int)( pe.ClipRectangle.Y * j );
-						r.Width = (int) ( pe.ClipRectangle.Width * i );
-						r.Height = (int) ( pe.ClipRectangle.Height * j );
+						// A 200x100 image in a 100x50 client gives scales of 2.0, so clip rectangle
+						// (10,10,20,20) reads source (20,20,40,40). A zero client width or height
+						// makes these infinite.
+						double scaleX = (double) image.Width / ClientRectangle.Width;
+						double scaleY = (double) image.Height / ClientRectangle.Height;
+						r.X = (int) ( pe.ClipRectangle.X * scaleX );
+						r.Y = (int)( pe.ClipRectangle.Y * scaleY );
+						r.Width = (int) ( pe.ClipRectangle.Width * scaleX );
+						r.Height = (int) ( pe.ClipRectangle.Height * scaleY );
 						pe.Graphics.DrawImage(image, pe.ClipRectangle, r, GraphicsUnit.Pixel);
 						return;
 					}
