@@ -522,11 +522,11 @@ namespace Cylerio.NETXP.Controls
 								pe.Graphics.FillRectangle(_sbBack, this.ClientRectangle);
 								_sbBack.Dispose();
 							}
-							SolidBrush _sb6 = new SolidBrush(hoverBlend);
+							SolidBrush _sbHover = new SolidBrush(hoverBlend);
 							// This first fill is covered at once by the second fill below over
 							// the same rectangle, so only the Highlight/Window blend shows.
-							pe.Graphics.FillRectangle(_sb6, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
-							_sb6.Dispose();
+							pe.Graphics.FillRectangle(_sbHover, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
+							_sbHover.Dispose();
 
 							Color hoverHighlight = System.Drawing.SystemColors.Highlight;
 							Color hoverWindow = System.Drawing.SystemColors.Window;
@@ -535,32 +535,32 @@ namespace Cylerio.NETXP.Controls
 							double hoverFactor = 0.3;
 							hoverBlend = Color.FromArgb(255, (int)(hoverHighlight.R*hoverFactor+hoverWindow.R*(1-hoverFactor)), (int)(hoverHighlight.G*hoverFactor+hoverWindow.G*(1-hoverFactor)), (int)(hoverHighlight.B*hoverFactor+hoverWindow.B*(1-hoverFactor)));
 
-							_sb6 = new SolidBrush(hoverBlend);
-							pe.Graphics.FillRectangle(_sb6, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
-							_sb6.Dispose();
+							_sbHover = new SolidBrush(hoverBlend);
+							pe.Graphics.FillRectangle(_sbHover, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
+							_sbHover.Dispose();
 
 							SizeF S = pe.Graphics.MeasureString(this.Text, this.Font, this.ClientRectangle.Width - 10, StringFormat.GenericDefault);
 							float x = this.Width/2f-S.Width/2f + ((this.Image != null) ? 8 : 0);
 							float y = this.Height/2f-S.Height/2f;
-							System.Drawing.StringFormat sf6 = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericDefault);
-							sf6.Trimming=System.Drawing.StringTrimming.EllipsisCharacter;
+							System.Drawing.StringFormat sfHover = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericDefault);
+							sfHover.Trimming=System.Drawing.StringTrimming.EllipsisCharacter;
 							if(this.ShowCues) 
 							{
-								sf6.HotkeyPrefix=System.Drawing.Text.HotkeyPrefix.Show;
+								sfHover.HotkeyPrefix=System.Drawing.Text.HotkeyPrefix.Show;
 							} 
 							else 
 							{
-								sf6.HotkeyPrefix=System.Drawing.Text.HotkeyPrefix.Hide;
+								sfHover.HotkeyPrefix=System.Drawing.Text.HotkeyPrefix.Hide;
 							}
-							SolidBrush _sb8 = new SolidBrush(this.ForeColor);
-							pe.Graphics.DrawString(Text, this.Font, _sb8, new System.Drawing.RectangleF(x, y, S.Width, S.Height), sf6);
-							_sb8.Dispose();
+							SolidBrush _sbHoverText = new SolidBrush(this.ForeColor);
+							pe.Graphics.DrawString(Text, this.Font, _sbHoverText, new System.Drawing.RectangleF(x, y, S.Width, S.Height), sfHover);
+							_sbHoverText.Dispose();
 							break;
 						case DrawingModes.Pressed: 
 							Color highlight = System.Drawing.SystemColors.Highlight;
 							Color window = System.Drawing.SystemColors.Window;
 
-							SolidBrush _sb10;
+							SolidBrush _sbPressed;
 
 							if( !this.toolbarBtn ) 
 							{
@@ -589,35 +589,35 @@ namespace Cylerio.NETXP.Controls
 							// Blend colors
 							Color pressedBlend = Color.FromArgb(255, (int)(highlight.R*factor+window.R*(1-factor)), (int)(highlight.G*factor+window.G*(1-factor)), (int)(highlight.B*factor+window.B*(1-factor)));
 
-							_sb10 = new SolidBrush(pressedBlend);
-							pe.Graphics.FillRectangle(_sb10, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
-							_sb10.Dispose();
+							_sbPressed = new SolidBrush(pressedBlend);
+							pe.Graphics.FillRectangle(_sbPressed, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
+							_sbPressed.Dispose();
 
 							// Blend colors
 							pressedBlend = Color.FromArgb(255, (int)(highlight.R*0.5+window.R*0.5), (int)(highlight.G*0.5+window.G*0.5), (int)(highlight.B*0.5+window.B*0.5));
 
-							_sb10 = new SolidBrush(pressedBlend);
+							_sbPressed = new SolidBrush(pressedBlend);
 							// The 50/50 blend overwrites the factor-based fill just drawn over the
 							// same rectangle, so only this one shows.
-							pe.Graphics.FillRectangle(_sb10, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
-							_sb10.Dispose();
+							pe.Graphics.FillRectangle(_sbPressed, this.ClientRectangle.X+1, this.ClientRectangle.Y+1, this.ClientRectangle.Width-2,this.ClientRectangle.Height-2);
+							_sbPressed.Dispose();
 
-							SizeF S1 = pe.Graphics.MeasureString(this.Text, this.Font, this.ClientRectangle.Width - 10, StringFormat.GenericDefault);
-							float x1 = this.Width/2f-S1.Width/2f + ((this.Image != null) ? 8 : 0);
-							float y1 = this.Height/2f-S1.Height/2f;
-							System.Drawing.StringFormat sf1 = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericDefault);
-							sf1.Trimming=System.Drawing.StringTrimming.EllipsisCharacter;
+							SizeF SPressed = pe.Graphics.MeasureString(this.Text, this.Font, this.ClientRectangle.Width - 10, StringFormat.GenericDefault);
+							float xPressed = this.Width/2f-SPressed.Width/2f + ((this.Image != null) ? 8 : 0);
+							float yPressed = this.Height/2f-SPressed.Height/2f;
+							System.Drawing.StringFormat sfPressed = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericDefault);
+							sfPressed.Trimming=System.Drawing.StringTrimming.EllipsisCharacter;
 							if(this.ShowCues) 
 							{
-								sf1.HotkeyPrefix=System.Drawing.Text.HotkeyPrefix.Show;
+								sfPressed.HotkeyPrefix=System.Drawing.Text.HotkeyPrefix.Show;
 							} 
 							else 
 							{
-								sf1.HotkeyPrefix=System.Drawing.Text.HotkeyPrefix.Hide;
+								sfPressed.HotkeyPrefix=System.Drawing.Text.HotkeyPrefix.Hide;
 							}
-							SolidBrush _sb13 = new SolidBrush(this.ForeColor);
-							pe.Graphics.DrawString(Text, this.Font, _sb13, new System.Drawing.RectangleF(x1, y1, S1.Width, S1.Height), sf1);
-							_sb13.Dispose();
+							SolidBrush _sbPressedText = new SolidBrush(this.ForeColor);
+							pe.Graphics.DrawString(Text, this.Font, _sbPressedText, new System.Drawing.RectangleF(xPressed, yPressed, SPressed.Width, SPressed.Height), sfPressed);
+							_sbPressedText.Dispose();
 							break;
 						default:
 							break;
