@@ -87,28 +87,40 @@ namespace Cylerio.NETXP.Controls
 		}
 
 		/// <summary>
-		/// The rectangle of a visible top-level item, or an empty one.
+		/// The rectangles of the top-level items, by index; a hidden item gets an empty one.
 		/// </summary>
-		private Rectangle ItemRect(CommandBarItem target)
+		private Rectangle[] ItemRects()
 		{
+			Rectangle[] rects = new Rectangle[items.Count];
 			int x = 2;
-			foreach(CommandBarItem item in items)
+			for(int i=0; i<items.Count; i++)
 			{
+				CommandBarItem item = items[i];
 				if(!item.Visible) continue;
 				int width = 6;
 				if(HasImage(item)) width += imgList.ImageSize.Width + 2;
 				if(HasText(item)) width += TextRenderer.MeasureText(item.Text, Font).Width;
-				if(item==target) return new Rectangle(x, 1, width, ClientSize.Height-2);
+				rects[i] = new Rectangle(x, 1, width, ClientSize.Height-2);
 				x += width + 1;
 			}
-			return Rectangle.Empty;
+			return rects;
+		}
+
+		/// <summary>
+		/// The rectangle of a visible top-level item, or an empty one.
+		/// </summary>
+		private Rectangle ItemRect(CommandBarItem target)
+		{
+			int index = items.IndexOf(target);
+			return index<0 ? Rectangle.Empty : ItemRects()[index];
 		}
 
 		private CommandBarItem ItemAt(Point point)
 		{
-			foreach(CommandBarItem item in items)
-				if(item.Visible && ItemRect(item).Contains(point))
-					return item;
+			Rectangle[] rects = ItemRects();
+			for(int i=0; i<rects.Length; i++)
+				if(rects[i].Contains(point))
+					return items[i];
 			return null;
 		}
 		#endregion
@@ -117,10 +129,12 @@ namespace Cylerio.NETXP.Controls
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
-			foreach(CommandBarItem item in items)
+			Rectangle[] rects = ItemRects();
+			for(int i=0; i<rects.Length; i++)
 			{
+				CommandBarItem item = items[i];
 				if(!item.Visible) continue;
-				Rectangle r = ItemRect(item);
+				Rectangle r = rects[i];
 				bool down = item.Enabled && (item==pressedItem
 					|| (item.Style==CommandBarItemStyle.CheckBox && item.Checked));
 				if(down)
